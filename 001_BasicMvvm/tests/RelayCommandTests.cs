@@ -6,16 +6,6 @@ namespace BasicMvvm.Tests
 {
     public class RelayCommandTests
     {
-        private sealed class Channel : ObservableObject
-        {
-            private string _topic;
-            private int _users;
-
-            public string Topic { get { return _topic; } set { SetProperty(ref _topic, value); } }
-
-            public int Users { get { return _users; } set { SetProperty(ref _users, value); } }
-        }
-
         private static class ServerState
         {
             public static event EventHandler<PropertyChangedEventArgs> StaticPropertyChanged;
@@ -51,15 +41,15 @@ namespace BasicMvvm.Tests
             SweepLoops.Detach();
             var ui = new ImmediateUIService();
             Locator.Register<IUIService>(ui);
-            var channel = new Channel();
-            var command = new RelayCommand(p => { }, p => !string.IsNullOrEmpty(channel.Topic));
+            var person = new Person();
+            var command = new RelayCommand(p => { }, p => !string.IsNullOrEmpty(person.Name));
             int raised = 0;
             command.CanExecuteChanged += (sender, e) => raised++;
-            command.BindConditionToProperty(channel, c => c.Topic);
+            command.BindConditionToProperty(person, p => p.Name);
 
-            channel.Users = 3;
+            person.Age = 30;
             Assert.Equal(0, raised);
-            channel.Topic = "news";
+            person.Name = "Ann";
 
             Assert.Equal(1, raised);
             Assert.Equal(1, ui.Calls);

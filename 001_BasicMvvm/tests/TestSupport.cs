@@ -34,6 +34,19 @@ namespace BasicMvvm.Tests
     }
 
     /// <summary>
+    /// A plain observable source for the binding and weak event tests.
+    /// </summary>
+    internal sealed class Person : ObservableObject
+    {
+        private string _name;
+        private int _age;
+
+        public string Name { get { return _name; } set { SetProperty(ref _name, value); } }
+
+        public int Age { get { return _age; } set { SetProperty(ref _age, value); } }
+    }
+
+    /// <summary>
     /// The library's sweeps of dead listeners and recipients are endless async void loops, started
     /// by a type's first use; xunit waits for every async void that a test starts. A test that may
     /// be the first use calls Detach, so that a loop starts outside xunit's context.

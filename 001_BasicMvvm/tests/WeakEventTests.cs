@@ -10,16 +10,6 @@ namespace BasicMvvm.Tests
 {
     public class WeakEventTests
     {
-        private sealed class Person : ObservableObject
-        {
-            private string _name;
-            private int _age;
-
-            public string Name { get { return _name; } set { SetProperty(ref _name, value); } }
-
-            public int Age { get { return _age; } set { SetProperty(ref _age, value); } }
-        }
-
         private sealed class Connection
         {
             public event EventHandler<EventArgs> Lost;
