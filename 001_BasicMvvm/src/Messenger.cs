@@ -15,8 +15,8 @@ namespace BasicMvvm
 		// Determines how often the list of recipients will be checked and cleaned.
 		private const int CleanupPeriod = 60000;
 		/// <summary>
-		/// Shared by every caller without locking, so Register, Send and the cleanup loop all
-		/// expect to run on the same thread.
+		/// Every use locks the list, since the cleanup loop may resume on another thread than the
+		/// one that calls Register and Send.
 		/// </summary>
 		private static List< MessageRecipient > _recipients;
 
@@ -40,7 +40,10 @@ namespace BasicMvvm
 		public static void Register< T >( Action< T > action ) where T : IMessage
 		{
 			// Throws on a null action, since the recipient reads its Target straight away.
-			_recipients.Add( new MessageRecipient< T >( action, null ) );
+			lock ( _recipients )
+			{
+				_recipients.Add( new MessageRecipient< T >( action, null ) );
+			}
 		}
 
 		/// <summary>
@@ -50,19 +53,22 @@ namespace BasicMvvm
 		/// <param name="condition">The condition that must pass in order to send the message.</param>
 		public static void Register< T >( Action< T > action, Func< T, bool > condition ) where T : IMessage
 		{
-			_recipients.Add( new MessageRecipient< T >( action, condition ) );
+			lock ( _recipients )
+			{
+				_recipients.Add( new MessageRecipient< T >( action, condition ) );
+			}
 		}
 
 		// A generic message recipient which holds a handler to invoke to execute the message.
 		private class MessageRecipient
 		{
-			// The target instance to invoke the handler on.
+			// The target instance to invoke the handler on; null for a static handler.
 			public WeakReference< object > MethodTarget { get; protected set; }
 
 			// The method pointer.
 			public MethodInfo Method { get; protected set; }
 
-			// The target instance to invoke the condition on.
+			// The target instance to invoke the condition on; null for a static condition or none.
 			public WeakReference< object > ConditionTarget { get; protected set; }
 
 			// The condition pointer.
@@ -72,10 +78,9 @@ namespace BasicMvvm
 			public bool IsAlive()
 			{
 				object target, cond;
-				// A recipient with no condition has a null ConditionTarget; the null-conditional
-				// compares null != false as true, so it counts as alive whenever the handler
-				// target is.
-				return MethodTarget.TryGetTarget( out target ) && ConditionTarget?.TryGetTarget( out cond ) != false;
+				// A static handler, and a recipient with a static condition or none, has a null
+				// target; the null-conditional compares null != false as true, so it counts as alive.
+				return MethodTarget?.TryGetTarget( out target ) != false && ConditionTarget?.TryGetTarget( out cond ) != false;
 			}
 		}
 
@@ -102,7 +107,7 @@ namespace BasicMvvm
 			public MessageRecipient( Action< T > action, Func< T, bool > condition )
 			{
 				// Get a weak reference to the target of the action
-				MethodTarget = new WeakReference< object >( action.Target );
+				MethodTarget = action.Target == null ? null : new WeakReference< object >( action.Target );
 
 				// Get the method info for the action
 				Method = action.GetMethodInfo();
@@ -125,7 +130,7 @@ namespace BasicMvvm
 				if ( condition != null )
 				{
 					// Likewise, do the same thing if the condition is a closure.
-					ConditionTarget = new WeakReference< object >( condition.Target );
+					ConditionTarget = condition.Target == null ? null : new WeakReference< object >( condition.Target );
 					Condition = condition.GetMethodInfo();
 					if ( IsClosure( Condition ) )
 					{
@@ -140,10 +145,9 @@ namespace BasicMvvm
 			/// <param name="message">The message to send.</param>
 			public SendResult TrySend( T message )
 			{
-				object target;
-				// A static handler has a null Target, which never resolves here, so it reports
-				// ObjectDisposed and is dropped on its first send.
-				if ( MethodTarget.TryGetTarget( out target ) )
+				object target = null;
+				// A static handler has no target to resolve and is invoked with null.
+				if ( MethodTarget?.TryGetTarget( out target ) != false )
 				{
 					if ( CanSend( message ) )
 					{
@@ -168,8 +172,8 @@ namespace BasicMvvm
 					return true;
 				}
 
-				object target;
-				if ( ConditionTarget.TryGetTarget( out target ) )
+				object target = null;
+				if ( ConditionTarget?.TryGetTarget( out target ) != false )
 				{
 					return (bool) Condition.Invoke( target, new object[] { message } );
 				}
@@ -199,10 +203,13 @@ namespace BasicMvvm
 				await Task.Delay( CleanupPeriod );
 
 				// Doing potentially expensive enumerations, but only 1 minute apart...
-				var deadRecipients = _recipients.Where( r => !r.IsAlive() ).ToArray();
-				foreach ( var recipient in deadRecipients )
+				lock ( _recipients )
 				{
-					_recipients.Remove( recipient );
+					var deadRecipients = _recipients.Where( r => !r.IsAlive() ).ToArray();
+					foreach ( var recipient in deadRecipients )
+					{
+						_recipients.Remove( recipient );
+					}
 				}
 			}
 		}
@@ -216,17 +223,25 @@ namespace BasicMvvm
 		public static void Send< T >( T message ) where T : IMessage
 		{
 			// Converted to an array because while sending a message, the action being 
-			// executed may reference and modify the messenger's recipients.
-			var recipients = _recipients
-				.OfType< MessageRecipient< T > >()
-				.ToArray()
+			// executed may reference and modify the messenger's recipients. The lock is not held
+			// while the actions run.
+			MessageRecipient< T >[] matching;
+			lock ( _recipients )
+			{
+				matching = _recipients.OfType< MessageRecipient< T > >().ToArray();
+			}
+
+			var recipients = matching
 				.Where( m => m.TrySend( message ) == SendResult.ObjectDisposed )
 				.ToArray();
 
 			// Clean up any recipients that have a disposed target.
-			foreach ( var recipient in recipients )
+			lock ( _recipients )
 			{
-				_recipients.Remove( recipient );
+				foreach ( var recipient in recipients )
+				{
+					_recipients.Remove( recipient );
+				}
 			}
 		}
 

@@ -87,26 +87,24 @@ namespace BasicMvvm
         {
             Type type = this.GetType();
 
-            // Only writable properties declared on the runtime type itself are checked, and
-            // inherited ones are skipped. This matches the rule map built in InitializeValidation.
-            foreach (PropertyInfo property in type.GetTypeInfo().DeclaredProperties.Where(p => p.CanWrite))
+            // Every property in the rule map built in InitializeValidation is checked.
+            foreach (string propertyName in _validations[type].Keys)
             {
-                ValidateProperty(property.Name);
+                ValidateProperty(propertyName);
             }
         }
 
         private void ValidateProperty(string propertyName)
         {
-            // This throws KeyNotFoundException unless propertyName is a writable property declared
-            // on the runtime type. SetProperty called from an inherited or get-only property
+            // This throws KeyNotFoundException unless propertyName is a writable property of the
+            // runtime type or of a base model. SetProperty called from a get-only property
             // therefore fails here.
             List<Tuple<string, ValidationAttribute>> validationRules = _validations[this.GetType()][propertyName];
 
-            // No validation attributes to check; propagate IsValid()
-            if (validationRules.Count == 0)
+            // No validation attributes of its own to check; propagate IsValid()
+            if (!validationRules.Any(r => r.Item1 == propertyName))
             {
                 SetError(propertyName, IsValid(propertyName));
-                return;
             }
 
             // Run through the ValidationAttribute validators
@@ -114,16 +112,18 @@ namespace BasicMvvm
             {
                 // This reads the property that owns the attribute. It differs from propertyName
                 // when the rule was registered through a dependency.
-                var value = this.GetType().GetTypeInfo().GetDeclaredProperty(item.Item1).GetValue(this);
-                bool isValid = item.Item2.IsValid(this, value);
+                var value = this.GetType().GetRuntimeProperties().First(p => p.Name == item.Item1).GetValue(this);
 
-                // If the property was also validated with the custom method, AND the result
-                if (item.Item1 == propertyName)
-                    isValid &= IsValid(propertyName);
+                // Every rule of the owning property is checked, so a passing rule cannot clear the
+                // error of a failing one.
+                bool isValid = _validations[this.GetType()][item.Item1]
+                    .Where(r => r.Item1 == item.Item1)
+                    .All(r => r.Item2.IsValid(this, value));
 
-                // The result is filed under the owning property. If every rule in the list belongs
-                // to another property, IsValid(propertyName) is never called and propertyName
-                // keeps its previous entry.
+                // The owning property is also validated with the custom method, AND the result
+                isValid &= IsValid(item.Item1);
+
+                // The result is filed under the owning property.
                 SetError(item.Item1, isValid);
             }
         }
@@ -161,14 +161,15 @@ namespace BasicMvvm
 
         private static void InitializeValidation(Type type)
         {
-            var dict = new Dictionary<string, List<Tuple<string, ValidationAttribute>>>();
+            // Writable properties of the type and of its base models, but not ModelBase's HasErrors.
+            var properties = type.GetRuntimeProperties().Where(p => p.CanWrite && p.DeclaringType != typeof(ModelBase));
 
-            var properties = type.GetTypeInfo().DeclaredProperties.Where(p => p.CanWrite);
+            // Every property has its entry before any rule is listed, so a rule may name a
+            // property declared after its own.
+            var dict = properties.ToDictionary(p => p.Name, p => new List<Tuple<string, ValidationAttribute>>());
 
             foreach (var property in properties)
             {
-                dict.Add(property.Name, new List<Tuple<string, ValidationAttribute>>());
-
                 foreach (var attribute in property.GetCustomAttributes<ValidationAttribute>())
                 {
                     // Each rule is listed under its owner and under every property named in
@@ -177,7 +178,7 @@ namespace BasicMvvm
                     foreach (var prop in attribute.PropertyDependencies)
                     {
                         // This throws KeyNotFoundException unless the dependency is a writable
-                        // declared property already added earlier in this loop.
+                        // property of the model.
                         dict[prop].Add(Tuple.Create(property.Name, attribute));
                     }
                 }
@@ -213,8 +214,8 @@ namespace BasicMvvm
         public IEnumerable GetErrors(string propertyName)
         {
             // At most one message is held per property. A name with no entry, including an empty
-            // one, yields an empty array.
-            if (_errors.ContainsKey(propertyName))
+            // or null one, yields an empty array.
+            if (propertyName != null && _errors.ContainsKey(propertyName))
             {
                 return new string[] { _errors[propertyName] };
             }

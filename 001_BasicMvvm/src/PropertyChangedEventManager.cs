@@ -80,10 +80,9 @@ namespace BasicMvvm
             public WeakListener(INotifyPropertyChanged source, PropertyChangedEventHandler handler, string propertyName)
             {
                 EventSource = new WeakReference<INotifyPropertyChanged>(source);
-                // Only the target is held weakly. A static handler has a null target, which
-                // TryGetTarget never reports as alive, so such a listener is dropped on its first
-                // event or sweep.
-                HandlerTarget = new WeakReference<object>(handler.Target);
+                // Only the target is held weakly. A static handler has no target and keeps a null
+                // reference, which counts as alive.
+                HandlerTarget = handler.Target == null ? null : new WeakReference<object>(handler.Target);
                 HandlerMethod = handler.GetMethodInfo();
                 PropertyName = propertyName;
 
@@ -91,7 +90,8 @@ namespace BasicMvvm
                 // only, so the handler object can still be collected.
                 source.PropertyChanged += ProxyHandler;
 
-                _infos.Add(this);
+                lock (_infos)
+                    _infos.Add(this);
             }
 
             public readonly WeakReference<INotifyPropertyChanged> EventSource;
@@ -111,14 +111,17 @@ namespace BasicMvvm
                 if (EventSource.TryGetTarget(out eventSource))
                     eventSource.PropertyChanged -= ProxyHandler;
 
-                _infos.Remove(this);
+                lock (_infos)
+                    _infos.Remove(this);
             }
 
             public static WeakListener GetEventInfo(INotifyPropertyChanged source, PropertyChangedEventHandler handler, string propertyName)
             {
                 // Iterates a copy because IsEqual can call Delete, which removes items from the
-                // list while the search runs.
-                return _infos.ToArray().FirstOrDefault(i => i.IsEqual(source, handler, propertyName));
+                // list while the search runs. The lock is held because the cleanup loop may run on
+                // another thread.
+                lock (_infos)
+                    return _infos.ToArray().FirstOrDefault(i => i.IsEqual(source, handler, propertyName));
             }
 
             #endregion
@@ -128,15 +131,14 @@ namespace BasicMvvm
             private bool IsEqual(INotifyPropertyChanged source, PropertyChangedEventHandler handler, string propertyName)
             {
                 INotifyPropertyChanged eventSource;
-                object handlerTarget;
+                object handlerTarget = null;
                 if (EventSource.TryGetTarget(out eventSource) 
-                    && HandlerTarget.TryGetTarget(out handlerTarget))
+                    && (HandlerTarget == null || HandlerTarget.TryGetTarget(out handlerTarget)))
                 {
-                    // Methods are matched by name only, so two overloads with the same name count
-                    // as the same handler.
+                    // Methods are matched by the method itself, not only its name.
                     return source == eventSource 
                         && handler.Target == handlerTarget
-                        && HandlerMethod.Name == handler.GetMethodInfo().Name
+                        && HandlerMethod == handler.GetMethodInfo()
                         && PropertyName == propertyName;
                 }
                 
@@ -155,7 +157,7 @@ namespace BasicMvvm
                 INotifyPropertyChanged eventSource;
                 object handlerTarget;
                 return EventSource.TryGetTarget(out eventSource)
-                    && HandlerTarget.TryGetTarget(out handlerTarget);
+                    && (HandlerTarget == null || HandlerTarget.TryGetTarget(out handlerTarget));
             }
             
             private bool ShouldHandle(string propertyName)
@@ -175,8 +177,9 @@ namespace BasicMvvm
                     await Task.Delay(CleanupPeriod);
                     
                     // delete all infos which objects already died
-                    foreach (var info in _infos.Where(i => !i.IsAlive()).ToArray())
-                        info.Delete();
+                    lock (_infos)
+                        foreach (var info in _infos.Where(i => !i.IsAlive()).ToArray())
+                            info.Delete();
                 }
             }
 
@@ -186,8 +189,8 @@ namespace BasicMvvm
 
             private void ProxyHandler(object sender, PropertyChangedEventArgs args)
             {
-                object target;
-                if (HandlerTarget.TryGetTarget(out target))
+                object target = null;
+                if (HandlerTarget == null || HandlerTarget.TryGetTarget(out target))
                 {
                     // filter event by property name
                     if (ShouldHandle(args.PropertyName))

@@ -61,7 +61,8 @@ namespace BasicMvvm
                     _sourceType = sourceType,
                     _eventName = eventName,
                     _eventHandlerMethod = RuntimeReflectionExtensions.GetMethodInfo(dynamicHandler),
-                    _eventHandlerTarget = new WeakReference<object>(dynamicHandler.Target)
+                    // A static handler has no target and keeps a null reference.
+                    _eventHandlerTarget = dynamicHandler.Target == null ? null : new WeakReference<object>(dynamicHandler.Target)
                 };
 
                 if (wl._event == null)
@@ -81,14 +82,17 @@ namespace BasicMvvm
                 // A null target means the event must be static; an instance event fails here.
                 wl._event.AddEventHandler(null, wl._proxyDelegate);
 
-                _listeners.Add(wl);
+                lock (_listeners)
+                    _listeners.Add(wl);
             }
 
             public static void Remove(Type sourceType, string eventName, TEventHandler handler)
             {
                 // Iterates a copy because IsEqual may dispose a dead listener and remove it from
-                // the list.
-                var listener = _listeners.ToArray().FirstOrDefault(i => i.IsEqual(sourceType, eventName, handler));
+                // the list. The lock is held because the cleanup loop may run on another thread.
+                WeakListener listener;
+                lock (_listeners)
+                    listener = _listeners.ToArray().FirstOrDefault(i => i.IsEqual(sourceType, eventName, handler));
                 if (listener != null)
                 {
                     listener.Dispose();
@@ -96,18 +100,17 @@ namespace BasicMvvm
             }
 
             /// <summary>
-            /// Matches on method name, not full signature, so overloads with the same name on one
-            /// target compare equal.
+            /// Matches on the method itself and its target.
             /// </summary>
             private bool IsEqual(Type sourceType, string eventName, TEventHandler handler)
             {
-                object eht;
-                if (_eventHandlerTarget.TryGetTarget(out eht))
+                object eht = null;
+                if (_eventHandlerTarget == null || _eventHandlerTarget.TryGetTarget(out eht))
                 {
                     return
                         _eventName == eventName &&
                         _sourceType == sourceType &&
-                        _eventHandlerMethod.Name == RuntimeReflectionExtensions.GetMethodInfo((dynamic)handler).Name &&
+                        _eventHandlerMethod == RuntimeReflectionExtensions.GetMethodInfo((dynamic)handler) &&
                         eht == ((dynamic)handler).Target;
                 }
 
@@ -119,13 +122,14 @@ namespace BasicMvvm
             private bool IsAlive()
             {
                 object eht;
-                return _eventHandlerTarget.TryGetTarget(out eht);
+                return _eventHandlerTarget == null || _eventHandlerTarget.TryGetTarget(out eht);
             }
 
             private void Dispose()
             {
                 _event.RemoveEventHandler(null, _proxyDelegate);
-                _listeners.Remove(this);
+                lock (_listeners)
+                    _listeners.Remove(this);
             }
 
             /// <summary>
@@ -138,17 +142,18 @@ namespace BasicMvvm
                 {
                     await Task.Delay(CleanupPeriod);
 
-                    foreach (var listener in _listeners.Where(i => !i.IsAlive()).ToArray())
-                    {
-                        listener.Dispose();
-                    }
+                    lock (_listeners)
+                        foreach (var listener in _listeners.Where(i => !i.IsAlive()).ToArray())
+                        {
+                            listener.Dispose();
+                        }
                 }
             }
 
             private void ProxyHandler(object sender, TEventArgs e)
             {
-                object eht;
-                if (_eventHandlerTarget.TryGetTarget(out eht))
+                object eht = null;
+                if (_eventHandlerTarget == null || _eventHandlerTarget.TryGetTarget(out eht))
                 {
                     _eventHandlerMethod.Invoke(eht, new object[] { sender, e });
                     return;

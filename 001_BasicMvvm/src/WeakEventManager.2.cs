@@ -76,7 +76,8 @@ namespace BasicMvvm
                     _eventSource = new WeakReference<TSource>(source),
                     _eventName = eventName,
                     _eventHandlerMethod = RuntimeReflectionExtensions.GetMethodInfo((dynamic)handler),
-                    _eventHandlerTarget = new WeakReference<object>
+                    // A static handler has no target and keeps a null reference.
+                    _eventHandlerTarget = ((dynamic)handler).Target == null ? null : new WeakReference<object>
                         (((dynamic)handler).Target)
                 };
 
@@ -97,13 +98,17 @@ namespace BasicMvvm
                 // keeps the listener reachable until Dispose.
                 listener._event.AddEventHandler(source, listener._proxyDelegate);
 
-                _listeners.Add(listener);
+                lock (_listeners)
+                    _listeners.Add(listener);
             }
 
             public static void Remove(TSource source, string eventName, TEventHandler handler)
             {
-                // Snapshot, because IsEqual may call Dispose and remove entries from the list.
-                var listener = _listeners.ToArray().FirstOrDefault(i => i.IsEqual(source, eventName, handler));
+                // Snapshot, because IsEqual may call Dispose and remove entries from the list. The
+                // lock is held because the cleanup loop may run on another thread.
+                WeakListener listener;
+                lock (_listeners)
+                    listener = _listeners.ToArray().FirstOrDefault(i => i.IsEqual(source, eventName, handler));
                 if (listener != null)
                     listener.Dispose();
             }
@@ -113,12 +118,12 @@ namespace BasicMvvm
                 TSource evtSource;
                 if (_eventSource.TryGetTarget(out evtSource))
                 {
-                    object target;
-                    if (_eventHandlerTarget.TryGetTarget(out target))
+                    object target = null;
+                    if (_eventHandlerTarget == null || _eventHandlerTarget.TryGetTarget(out target))
                     {
                         return _eventName == eventName
                             && evtSource == source
-                            && (_eventHandlerMethod.Name == RuntimeReflectionExtensions.GetMethodInfo((dynamic)handler).Name
+                            && (_eventHandlerMethod == RuntimeReflectionExtensions.GetMethodInfo((dynamic)handler)
                             && target == ((dynamic)handler).Target);
                     }
                 }
@@ -133,7 +138,7 @@ namespace BasicMvvm
                 if (_eventSource.TryGetTarget(out evtSource))
                 {
                     object target;
-                    if (_eventHandlerTarget.TryGetTarget(out target))
+                    if (_eventHandlerTarget == null || _eventHandlerTarget.TryGetTarget(out target))
                         return true;
                 }
                 return false;
@@ -145,7 +150,8 @@ namespace BasicMvvm
                 if (_eventSource.TryGetTarget(out evtSource))
                     _event.RemoveEventHandler(evtSource, _proxyDelegate);
 
-                _listeners.Remove(this);
+                lock (_listeners)
+                    _listeners.Remove(this);
             }
 
             /// <summary>
@@ -159,19 +165,20 @@ namespace BasicMvvm
                     await Task.Delay(CleanupPeriod);
 
                     // Make a copy since we might modify the collection while enumerating
-                    foreach (var listener in _listeners.Where(i => !i.IsAlive()).ToArray())
-                    {
-                        listener.Dispose();
-                    }
+                    lock (_listeners)
+                        foreach (var listener in _listeners.Where(i => !i.IsAlive()).ToArray())
+                        {
+                            listener.Dispose();
+                        }
                 }
             }
 
             private void ProxyHandler(object sender, TEventArgs e)
             {
-                object target;
+                object target = null;
                 // A collected target unsubscribes itself on the next event instead of waiting for
                 // the sweep.
-                if (_eventHandlerTarget.TryGetTarget(out target))
+                if (_eventHandlerTarget == null || _eventHandlerTarget.TryGetTarget(out target))
                 {
                     _eventHandlerMethod.Invoke(target, new object[] { sender, e });
                 }

@@ -26,6 +26,18 @@ namespace BasicMvvm.Tests
             }
         }
 
+        private static readonly List<Chat> HeardStatically = new List<Chat>();
+
+        private static void HearStatically(Chat message)
+        {
+            HeardStatically.Add(message);
+        }
+
+        private static bool IsUrgent(Chat message)
+        {
+            return message.Priority > 0;
+        }
+
         [Fact]
         public void Send_ReachesTheRecipientsOfItsTypeWhoseConditionPasses()
         {
@@ -36,6 +48,7 @@ namespace BasicMvvm.Tests
             Messenger.Register<Chat>(m => all.Add(m));
             Messenger.Register<Chat>(m => urgent.Add(m), m => m.Priority > 0);
             Messenger.Register<Quit>(m => quits.Add(m));
+            Messenger.Register<Chat>(HearStatically, IsUrgent);
             var low = new Chat();
             var high = new Chat { Priority = 1 };
 
@@ -44,6 +57,7 @@ namespace BasicMvvm.Tests
 
             Assert.Equal(new[] { low, high }, all);
             Assert.Equal(new[] { high }, urgent);
+            Assert.Equal(new[] { high }, HeardStatically);
             Assert.Empty(quits);
         }
 

@@ -49,6 +49,38 @@ namespace BasicMvvm.Tests
             }
         }
 
+        private class Channel : ModelBase
+        {
+            private string _key;
+            private bool _isLocked;
+
+            public bool CanLock;
+
+            // IsLocked, which the second rule names, is declared after Key.
+            [Required, RequiredIf(nameof(IsLocked))]
+            public string Key { get { return _key; } set { SetProperty(ref _key, value); } }
+
+            public bool IsLocked { get { return _isLocked; } set { SetProperty(ref _isLocked, value); } }
+
+            protected override bool IsValid(string propertyName)
+            {
+                return propertyName != nameof(IsLocked) || !IsLocked || CanLock;
+            }
+
+            protected override string GetErrorText(string propertyName)
+            {
+                return propertyName + " is wrong";
+            }
+        }
+
+        private sealed class ModeratedChannel : Channel
+        {
+            private string _topic;
+
+            [RequiredIf(nameof(IsLocked))]
+            public string Topic { get { return _topic; } set { SetProperty(ref _topic, value); } }
+        }
+
         private static string[] Errors(ModelBase model, string propertyName)
         {
             return model.GetErrors(propertyName).Cast<string>().ToArray();
@@ -115,6 +147,25 @@ namespace BasicMvvm.Tests
             account.IsGuest = true;
             Assert.Empty(Errors(account, nameof(Account.Password)));
             Assert.False(account.HasErrors);
+        }
+
+        [Fact]
+        public void DerivedModel_KeepsEveryFailingRuleOfItsOwnAndItsBaseProperties()
+        {
+            var channel = new ModeratedChannel();
+            Assert.Single(Errors(channel, nameof(Channel.Key)));
+
+            channel.IsLocked = true;
+            Assert.Single(Errors(channel, nameof(Channel.IsLocked)));
+            Assert.Single(Errors(channel, nameof(ModeratedChannel.Topic)));
+            channel.CanLock = true;
+            channel.IsLocked = false;
+
+            Assert.Empty(Errors(channel, nameof(Channel.IsLocked)));
+            Assert.Empty(Errors(channel, nameof(ModeratedChannel.Topic)));
+            Assert.Single(Errors(channel, nameof(Channel.Key)));
+            channel.Key = "secret";
+            Assert.False(channel.HasErrors);
         }
 
         [Fact]

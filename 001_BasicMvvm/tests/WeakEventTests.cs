@@ -50,6 +50,18 @@ namespace BasicMvvm.Tests
             }
         }
 
+        private static readonly List<string> HeardStatically = new List<string>();
+
+        private static void HearStatically(object sender, PropertyChangedEventArgs e)
+        {
+            HeardStatically.Add(e.PropertyName);
+        }
+
+        private static void HearStatically(object sender, EventArgs e)
+        {
+            HeardStatically.Add(sender == null ? "static" : sender.GetType().Name);
+        }
+
         [Fact]
         public void PropertyChangedEventManager_CallsHandlersForTheirPropertyUntilRemoved()
         {
@@ -61,17 +73,21 @@ namespace BasicMvvm.Tests
             PropertyChangedEventManager.AddHandler(person, byName.OnPropertyChanged, nameof(Person.Name));
             PropertyChangedEventManager.AddHandler(person, byLambda.OnPropertyChanged, p => p.Age);
             PropertyChangedEventManager.AddHandler(person, all.OnPropertyChanged);
+            PropertyChangedEventManager.AddHandler(person, HearStatically, p => p.Age);
+            HeardStatically.Clear();
 
             person.Name = "Ann";
             person.Age = 30;
             PropertyChangedEventManager.RemoveHandler(person, byName.OnPropertyChanged, nameof(Person.Name));
             PropertyChangedEventManager.RemoveHandler(person, byLambda.OnPropertyChanged, p => p.Age);
+            PropertyChangedEventManager.RemoveHandler(person, HearStatically, p => p.Age);
             person.Name = "Bob";
             person.Age = 31;
 
             Assert.Equal(new[] { "Name" }, byName.Heard);
             Assert.Equal(new[] { "Age" }, byLambda.Heard);
             Assert.Equal(new[] { "Name", "Age", "Name", "Age" }, all.Heard);
+            Assert.Equal(new[] { "Age" }, HeardStatically);
         }
 
         [Fact]
@@ -84,6 +100,9 @@ namespace BasicMvvm.Tests
             CollectionChangedEventManager.AddHandler(items, listener.OnCollectionChanged);
             WeakEventManager<Connection, EventArgs>.AddHandler(connection, nameof(Connection.Lost), listener.OnEvent);
             StaticWeakEventManager<EventArgs>.AddHandler(typeof(Clock), nameof(Clock.Tick), listener.OnEvent);
+            WeakEventManager<Connection, EventArgs>.AddHandler(connection, nameof(Connection.Lost), HearStatically);
+            StaticWeakEventManager<EventArgs>.AddHandler(typeof(Clock), nameof(Clock.Tick), HearStatically);
+            HeardStatically.Clear();
 
             items.Add(1);
             connection.Lose();
@@ -91,11 +110,14 @@ namespace BasicMvvm.Tests
             CollectionChangedEventManager.RemoveHandler(items, listener.OnCollectionChanged);
             WeakEventManager<Connection, EventArgs>.RemoveHandler(connection, nameof(Connection.Lost), listener.OnEvent);
             StaticWeakEventManager<EventArgs>.RemoveHandler(typeof(Clock), nameof(Clock.Tick), listener.OnEvent);
+            WeakEventManager<Connection, EventArgs>.RemoveHandler(connection, nameof(Connection.Lost), HearStatically);
+            StaticWeakEventManager<EventArgs>.RemoveHandler(typeof(Clock), nameof(Clock.Tick), HearStatically);
             items.Add(2);
             connection.Lose();
             Clock.Raise();
 
             Assert.Equal(new[] { "Add", nameof(Connection), "static" }, listener.Heard);
+            Assert.Equal(new[] { nameof(Connection), "static" }, HeardStatically);
         }
 
         [Fact]

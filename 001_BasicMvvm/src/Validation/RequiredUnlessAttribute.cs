@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace BasicMvvm.Validation
@@ -47,13 +48,13 @@ namespace BasicMvvm.Validation
 		/// </returns>
 		public override bool IsValid( object container, object value )
 		{
-			// The named property must be declared directly on the container's runtime type and
-			// return a bool; an inherited, misspelled or non-bool property makes this line throw
-			// instead of reporting invalid.
+			// The named property must be a property of the container's runtime type or of its
+			// base types and return a bool; a misspelled or non-bool property makes this line
+			// throw instead of reporting invalid.
 			bool result = (bool) container
 				.GetType()
-				.GetTypeInfo()
-				.GetDeclaredProperty( PropertyName )
+				.GetRuntimeProperties()
+				.First( p => p.Name == PropertyName )
 				.GetValue( container );
 			// Inverse of RequiredIf: when the condition is true the value is accepted
 			// unconditionally, and the required check applies only when it is false.
